@@ -35,6 +35,39 @@ namespace NormalTwoVars
 		 public int acpt_sd2;
 		 public int acpt_rho;
 		 public readonly DispMessage dmf;
+
+		/// <summary>
+		/// X[0] holds the n values of x1 and X[1] those of x2; X stays the caller's. The caller sets
+		/// slot [0] of each chain and the proposal SDs before do_mcmc.
+		/// </summary>
+		public unsafe MCMC(double** X, int n, int NSimu)
+		{
+			int i;
+			this.X = X;
+			this.n = n;
+			this.NSimu = NSimu;
+			dmf = new DispMessage();
+			for (i = 0; i < n; i++)
+			{
+				sumX1 += X[0][i];
+				ssumX1 += X[0][i] * X[0][i];
+				sumX2 += X[1][i];
+				ssumX2 += X[1][i] * X[1][i];
+				sumX1X2 += X[0][i] * X[1][i];
+			}
+			// A fixed seed, so that the same data gives the same results.
+			rn = (rnp2to191.RNP2to191*)rnp2to191.UnsafeGlobalsModule.@new(sizeof(rnp2to191.RNP2to191));
+			for (i = 0; i < 6; i++)
+			{
+				rn->s[i] = 12345;
+			}
+			mean1 = (double*)rnp2to191.UnsafeGlobalsModule.@new((NSimu + 1) * sizeof(double));
+			mean2 = (double*)rnp2to191.UnsafeGlobalsModule.@new((NSimu + 1) * sizeof(double));
+			sd1 = (double*)rnp2to191.UnsafeGlobalsModule.@new((NSimu + 1) * sizeof(double));
+			sd2 = (double*)rnp2to191.UnsafeGlobalsModule.@new((NSimu + 1) * sizeof(double));
+			rho = (double*)rnp2to191.UnsafeGlobalsModule.@new((NSimu + 1) * sizeof(double));
+		}
+
 		public unsafe void Clear()
 		{
 			double* tmpD;

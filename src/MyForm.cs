@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
@@ -252,6 +253,149 @@ namespace NormalTwoVars
             return asg;
         }
         
+        private void buttonGO_Click(object sender, EventArgs e)
+        {
+            if (openFileDialog1.ShowDialog() == DialogResult.Cancel)
+                return;
+            if (saveFileDialog1.ShowDialog() == DialogResult.Cancel)
+                return;
+            Estimate(openFileDialog1.FileName, saveFileDialog1.FileName);
+        }
+
+        /// <summary>
+        /// Reads the pairs x1 x2 from dataFile, tunes the proposal SDs by short runs, then runs the
+        /// main chain. Writes the data and the estimates to outFile, which stays open as fout, and
+        /// leaves the sorted samples for the graph windows.
+        /// </summary>
+        internal unsafe void Estimate(string dataFile, string outFile)
+        {
+            int i, n, ck;
+            int NTune = 1000, NSimu = 10000;
+            List<double> x1 = new List<double>();
+            List<double> x2 = new List<double>();
+            foreach (string line in File.ReadAllLines(dataFile))
+            {
+                // A line with fewer than two fields, such as a blank line, is skipped.
+                if (SeekStr(line, 1) == "")
+                    continue;
+                x1.Add(double.Parse(SeekStr(line, 0)));
+                x2.Add(double.Parse(SeekStr(line, 1)));
+            }
+            n = x1.Count;
+
+            fout = new StreamWriter(outFile);
+            fout.WriteLine("Data file: " + dataFile);
+            fout.WriteLine("n = " + n);
+            double** X = (double**)Module1.@new(2 * sizeof(double*));
+            X[0] = (double*)Module1.@new(n * sizeof(double));
+            X[1] = (double*)Module1.@new(n * sizeof(double));
+            double s1 = 0, s2 = 0, ss1 = 0, ss2 = 0, s12 = 0;
+            for (i = 0; i < n; i++)
+            {
+                X[0][i] = x1[i];
+                X[1][i] = x2[i];
+                fout.WriteLine(x1[i] + "\t" + x2[i]);
+                s1 += x1[i];
+                s2 += x2[i];
+                ss1 += x1[i] * x1[i];
+                ss2 += x2[i] * x2[i];
+                s12 += x1[i] * x2[i];
+            }
+
+            // Starting values: the sample means, SDs and correlation; proposal SDs: a tenth of the
+            // sample SDs, and 0.1 for rho.
+            double m1 = s1 / n, m2 = s2 / n;
+            double sd1 = Math.Sqrt(ss1 / n - m1 * m1), sd2 = Math.Sqrt(ss2 / n - m2 * m2);
+            double[] v = { m1, m2, sd1, sd2, (s12 / n - m1 * m2) / (sd1 * sd2) };
+            double[] g = { sd1 * 0.1, sd2 * 0.1, sd1 * 0.1, sd2 * 0.1, 0.1 };
+
+            // Short runs, each started where the last ended, until all five acceptance rates lie
+            // in 0.30 to 0.50.
+            MCMC mc;
+            do
+            {
+                mc = RunMCMC(X, n, NTune, v, g);
+                ck = 0;
+                g[0] *= scale_sgm(mc.acpt_mean1 / (double)NTune, &ck);
+                g[1] *= scale_sgm(mc.acpt_mean2 / (double)NTune, &ck);
+                g[2] *= scale_sgm(mc.acpt_sd1 / (double)NTune, &ck);
+                g[3] *= scale_sgm(mc.acpt_sd2 / (double)NTune, &ck);
+                g[4] *= scale_sgm(mc.acpt_rho / (double)NTune, &ck);
+                mc.Dispose();
+            }
+            while (ck != 0);
+
+            mc = RunMCMC(X, n, NSimu, v, g);
+            fout.WriteLine();
+            fout.WriteLine("NSimu = " + NSimu);
+            Module1.mu1 = Summary("mu1", mc.mean1, NSimu, mc.GenMuSgm1, mc.acpt_mean1);
+            Module1.mu2 = Summary("mu2", mc.mean2, NSimu, mc.GenMuSgm2, mc.acpt_mean2);
+            Module1.data1 = Summary("sgm1", mc.sd1, NSimu, mc.GenSDSgm1, mc.acpt_sd1);
+            rnp2to191.UnsafeGlobalsModule.x2 = Summary("sgm2", mc.sd2, NSimu, mc.GenSDSgm2, mc.acpt_sd2);
+            Module1.data = Summary("rho", mc.rho, NSimu, mc.GenRhoSgm, mc.acpt_rho);
+            Module1.N = rnp2to191.UnsafeGlobalsModule.n2 = NSimu;
+            mc.Dispose();
+            Module1.delete(X[0]);
+            Module1.delete(X[1]);
+            Module1.delete(X);
+            fout.Flush();
+
+            label1.Text = Path.GetFileName(dataFile) + ": n = " + n;
+            buttonMu1.Enabled = true;
+            buttonMu2.Enabled = true;
+            buttonSgm1.Enabled = true;
+            buttonSgm2.Enabled = true;
+            buttonRho.Enabled = true;
+            buttonGO.Enabled = false;
+        }
+
+        // One run from the values v with the proposal SDs g; v then holds the run's last values.
+        unsafe MCMC RunMCMC(double** X, int n, int NSimu, double[] v, double[] g)
+        {
+            MCMC mc = new MCMC(X, n, NSimu);
+            mc.mean1[0] = v[0];
+            mc.mean2[0] = v[1];
+            mc.sd1[0] = v[2];
+            mc.sd2[0] = v[3];
+            mc.rho[0] = v[4];
+            mc.GenMuSgm1 = g[0];
+            mc.GenMuSgm2 = g[1];
+            mc.GenSDSgm1 = g[2];
+            mc.GenSDSgm2 = g[3];
+            mc.GenRhoSgm = g[4];
+            mc.do_mcmc();
+            v[0] = mc.mean1[NSimu];
+            v[1] = mc.mean2[NSimu];
+            v[2] = mc.sd1[NSimu];
+            v[3] = mc.sd2[NSimu];
+            v[4] = mc.rho[NSimu];
+            return mc;
+        }
+
+        // Writes one parameter's proposal SD, acceptance rate, posterior mean, median and 95%
+        // interval, and returns its samples 1..NSimu sorted ascending.
+        unsafe double* Summary(string name, double* chain, int NSimu, double gen, int acpt)
+        {
+            double[] a = new double[NSimu];
+            double sum = 0;
+            for (int i = 0; i < NSimu; i++)
+            {
+                a[i] = chain[i + 1];
+                sum += a[i];
+            }
+            Array.Sort(a);
+            double* d = (double*)Module1.@new(NSimu * sizeof(double));
+            for (int i = 0; i < NSimu; i++)
+                d[i] = a[i];
+            fout.WriteLine();
+            fout.WriteLine("Gen(" + name + ") = " + gen);
+            fout.WriteLine("Acpt(" + name + ") = " + (acpt / (double)NSimu).ToString("F4"));
+            fout.WriteLine("Mean(" + name + ") = " + (sum / NSimu).ToString("F5"));
+            fout.WriteLine("Med(" + name + ") = " + ((d[(NSimu - 1) / 2] + d[NSimu / 2]) * 0.5).ToString("F5"));
+            fout.WriteLine("95%CI(" + name + ") = [" + d[(int)(NSimu * 0.025)].ToString("F5") + ", " + d[(int)(NSimu * 0.975)].ToString("F5") + "]");
+            return d;
+        }
+
         private void MyForm_Load(object sender, EventArgs e)
         {
             // GOボタンが押されるまで、ほかのボタンを押してはいけないボタンでス。
