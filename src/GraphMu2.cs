@@ -76,7 +76,10 @@ namespace NormalTwoVars
         unsafe void DrawGraph()
         {
             //paint white
+            Image old = pictureBox1.Image;
             pictureBox1.Image = new Bitmap(pw, ph);
+            if (old != null)
+                old.Dispose();
             Graphics g = Graphics.FromImage(pictureBox1.Image);
             Brush b = new SolidBrush(Color.White);
             g.FillRectangle(b, 0, 0, pw, ph);
@@ -192,11 +195,23 @@ namespace NormalTwoVars
 
             //destroy
             delete(f);
+            g.Dispose();
+            b.Dispose();
+            blk.Dispose();
+            p.Dispose();
+            p1.Dispose();
+            fs.Dispose();
         }
 
         //draw graph
         private void buttonReDraw_Click(object sender, EventArgs e)
         {
+            double w;
+            if (!double.TryParse(textBox1.Text, out w))
+            {
+                MessageBox.Show("kw must be a number.");
+                return;
+            }
             DrawGraph();
         }
 
@@ -208,7 +223,7 @@ namespace NormalTwoVars
             saveFileDialog1.Filter = "Bitmap(*.bmp)|*.bmp";
             if (saveFileDialog1.ShowDialog() != DialogResult.Cancel)
             {
-                pictureBox1.Image.Save(saveFileDialog1.FileName);
+                pictureBox1.Image.Save(saveFileDialog1.FileName, System.Drawing.Imaging.ImageFormat.Bmp);
                 MessageBox.Show(saveFileDialog1.FileName + " was saved.");
             }
         }

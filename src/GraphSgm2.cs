@@ -191,7 +191,12 @@ namespace NormalTwoVars
 		
 		private unsafe void DrawGraph()
 		{
+			Image old = pictureBox1.Image;
 			pictureBox1.Image = new System.Drawing.Bitmap(pw, ph);
+			if (old != null)
+			{
+				old.Dispose();
+			}
 			
 			Graphics g = Graphics.FromImage(pictureBox1.Image);
             
@@ -225,7 +230,7 @@ namespace NormalTwoVars
 			// Holds 1001 doubles for grid points 0 to 1000 inclusive. It is released at the end of
 			// the method.
 			y = (double*)rnp2to191.UnsafeGlobalsModule.@new(1001 * 8);
-			// A non-numeric width throws FormatException here.
+			// ReDraw has checked that the width is a number, and Load sets one.
 			w = double.Parse(textBox1.Text);
 			for (i = 0; i <= 1000; i++)
 			{
@@ -341,10 +346,22 @@ namespace NormalTwoVars
 			fout.WriteLine("k_w(sgm2) = " + w.ToString());
 			fout.WriteLine("Mod(sgm2) = " + wx.ToString("F5"));
 			rnp2to191.UnsafeGlobalsModule.delete(y);
+			g.Dispose();
+			bWhite.Dispose();
+			bBlack.Dispose();
+			penB3.Dispose();
+			penB5.Dispose();
+			f10.Dispose();
 		}
 		
 		private void buttonReDraw_Click(object sender, EventArgs e)
 		{
+			double w;
+			if (!double.TryParse(textBox1.Text, out w))
+			{
+				MessageBox.Show("kw must be a number.");
+				return;
+			}
 			DrawGraph();
 		}
 		
@@ -355,7 +372,7 @@ namespace NormalTwoVars
 			
 			if (!(saveFileDialog1.ShowDialog() == DialogResult.Cancel))
 			{
-				pictureBox1.Image.Save(saveFileDialog1.FileName);
+				pictureBox1.Image.Save(saveFileDialog1.FileName, System.Drawing.Imaging.ImageFormat.Bmp);
 				MessageBox.Show(saveFileDialog1.FileName + " was saved.");
 			}
 		}

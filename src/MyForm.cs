@@ -204,9 +204,9 @@ namespace NormalTwoVars
             string asg;
             asg = "";
 
-            // Splits on space, tab, comma, U+8140 and slash; a run of delimiters yields empty
-            // entries, which are skipped when counting fields.
-            char[] delimiterChars = { ' ', '\t', ',', '\u8140', '/' };//デリミタで配列を作る
+            // Splits on space, tab, comma, full-width space and slash; a run of delimiters yields
+            // empty entries, which are skipped when counting fields.
+            char[] delimiterChars = { ' ', '\t', ',', '\u3000', '/' };//デリミタで配列を作る
 
             x = str.Split(delimiterChars);//デリミタでｘ配列に格納
             n = x.Length;

@@ -31,6 +31,7 @@ namespace NormalTwoVars.Tests
             var lines = d.Select(p => p[0] + " " + p[1]).ToList();
             lines[10] = d[10][0] + "," + d[10][1];
             lines[20] = d[20][0] + "\t" + d[20][1];
+            lines[25] = d[25][0] + "\u3000" + d[25][1];
             lines.Insert(30, "");
             string dataFile = Path.GetTempFileName(), outFile = Path.GetTempFileName();
             File.WriteAllLines(dataFile, lines);
@@ -87,12 +88,21 @@ namespace NormalTwoVars.Tests
             form.Show();
             form.Controls["textBox1"].Text = "0.025";
             ((Button)form.Controls["buttonReDraw"]).PerformClick();
+            int shown = 0;
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) => { foreach (var m in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList()) { shown++; m.Close(); } };
+            timer.Start();
+            form.Controls["textBox1"].Text = "abc";
+            ((Button)form.Controls["buttonReDraw"]).PerformClick();
+            timer.Stop();
             form.Close();
             fout.Flush();
             string text = Encoding.UTF8.GetString(ms.ToArray());
 
             Assert.InRange(TestData.Value(text, "Mod(" + name + ") = "), 0.47, 0.53);
             Assert.Equal(0.025, TestData.Value(text.Substring(text.IndexOf("Mod(")), "k_w(" + name + ") = "));
+            Assert.Equal(1, shown);
+            Assert.Equal(2, text.Split('\n').Count(l => l.StartsWith("k_w(")));
         }
     }
 }
