@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 
 namespace NormalTwoVars
@@ -70,60 +69,48 @@ namespace NormalTwoVars
 
 		public unsafe void Clear()
 		{
-			double* tmpD;
-			rnp2to191.RNP2to191* tmpRn;
-			tmpRn = this.rn;
-			if (tmpRn != null)
+			if (rn != null)
 			{
-				rnp2to191.UnsafeGlobalsModule.delete(tmpRn);
+				rnp2to191.UnsafeGlobalsModule.delete(rn);
 			}
-			tmpD = this.mean1;
-			if (tmpD != null)
+			if (mean1 != null)
 			{
-				rnp2to191.UnsafeGlobalsModule.delete(tmpD);
+				rnp2to191.UnsafeGlobalsModule.delete(mean1);
 			}
-			tmpD = this.mean2;
-			if (tmpD != null)
+			if (mean2 != null)
 			{
-				rnp2to191.UnsafeGlobalsModule.delete(tmpD);
+				rnp2to191.UnsafeGlobalsModule.delete(mean2);
 			}
-			tmpD = this.sd1;
-			if (tmpD != null)
+			if (sd1 != null)
 			{
-				rnp2to191.UnsafeGlobalsModule.delete(tmpD);
+				rnp2to191.UnsafeGlobalsModule.delete(sd1);
 			}
-			tmpD = this.sd2;
-			if (tmpD != null)
+			if (sd2 != null)
 			{
-				rnp2to191.UnsafeGlobalsModule.delete(tmpD);
+				rnp2to191.UnsafeGlobalsModule.delete(sd2);
 			}
-			tmpD = this.rho;
-			if (tmpD != null)
+			if (rho != null)
 			{
-				rnp2to191.UnsafeGlobalsModule.delete(tmpD);
+				rnp2to191.UnsafeGlobalsModule.delete(rho);
 			}
 		}
 		 public double LogL(double mu1, double mu2, double sgm1, double sgm2, double rho)
 		{
 			double ANS;
-			double ssum, ssum1, ssumx1;
-			ssum = Math.Log(sgm1) * -n;
-			ssum1 = ssum - Math.Log(sgm2) * n;
-			ssum = 1 - rho * rho;
-			ANS = ssum1 - Math.Log(ssum) * (n * 0.5);
-			ssumx1 = sumX1;
-			ssum1 = sumX2;
+			double det;
+			ANS = Math.Log(sgm1) * -n - Math.Log(sgm2) * n;
+			det = 1 - rho * rho;
+			ANS = ANS - Math.Log(det) * (n * 0.5);
 			// Bivariate normal log-likelihood without the constant term, built from the running
 			// sums. It requires sgm1 > 0, sgm2 > 0 and |rho| < 1, so that 1 - rho^2 stays
 			// positive.
-			return ANS - ((ssumX1 - mu1 * 2 * ssumx1 + mu1 * mu1 * n) / (sgm1 * sgm1) - (sumX1X2 - ssum1 * mu1 - ssumx1 * mu2 + n * mu1 * mu2) * (rho * 2) / (sgm1 * sgm2) + (ssumX2 - mu2 * 2 * ssum1 + mu2 * mu2 * n) / (sgm2 * sgm2)) / (ssum * 2);
+			return ANS - ((ssumX1 - mu1 * 2 * sumX1 + mu1 * mu1 * n) / (sgm1 * sgm1) - (sumX1X2 - sumX2 * mu1 - sumX1 * mu2 + n * mu1 * mu2) * (rho * 2) / (sgm1 * sgm2) + (ssumX2 - mu2 * 2 * sumX2 + mu2 * mu2 * n) / (sgm2 * sgm2)) / (det * 2);
 		}
 		public unsafe void do_mcmc()
 		{
 			
 			dmf.Show();
 			
-			double r;
 			int imcmc;
 			double x, lgc, u;
 			
@@ -135,8 +122,7 @@ namespace NormalTwoVars
 					dmf.ShowMessage(" " + imcmc.ToString() + "/" + NSimu.ToString(), " ");
 				}
 				
-				r = mean1[imcmc];
-				x = rnp2to191.UnsafeGlobalsModule.NormalRandom(rn, r, GenMuSgm1);
+				x = rnp2to191.UnsafeGlobalsModule.NormalRandom(rn, mean1[imcmc], GenMuSgm1);
 				
 				lgc = LogL(x, mean2[imcmc], sd1[imcmc], sd2[imcmc], rho[imcmc]) - LogL(mean1[imcmc], mean2[imcmc], sd1[imcmc], sd2[imcmc], rho[imcmc]);
 				// Acceptance probability is min(1, exp(lgc)). Working with the log difference
@@ -160,8 +146,7 @@ namespace NormalTwoVars
 					mean1[imcmc + 1] = mean1[imcmc];
 				}
 				
-				r = mean2[imcmc];
-				x = rnp2to191.UnsafeGlobalsModule.NormalRandom(rn, r, GenMuSgm2);
+				x = rnp2to191.UnsafeGlobalsModule.NormalRandom(rn, mean2[imcmc], GenMuSgm2);
 				// Uses the already updated mean1[imcmc + 1]. Each step conditions on the values
 				// accepted earlier in the same sweep, so the order of the five updates matters.
 				lgc = LogL(mean1[imcmc + 1], x, sd1[imcmc], sd2[imcmc], rho[imcmc]) - LogL(mean1[imcmc + 1], mean2[imcmc], sd1[imcmc], sd2[imcmc], rho[imcmc]);
@@ -183,8 +168,7 @@ namespace NormalTwoVars
 					mean2[imcmc + 1] = mean2[imcmc];
 				}
 				
-				r = sd1[imcmc];
-				x = rnp2to191.UnsafeGlobalsModule.NormalRandom(rn, r, GenSDSgm1);
+				x = rnp2to191.UnsafeGlobalsModule.NormalRandom(rn, sd1[imcmc], GenSDSgm1);
 				// A non-positive proposal is rejected outright with u = 0. LogL is never called
 				// with it, and the chain repeats its current value.
 				if (x <= 0)
@@ -214,8 +198,7 @@ namespace NormalTwoVars
 					sd1[imcmc + 1] = sd1[imcmc];
 				}
 				
-				r = sd2[imcmc];
-				x = rnp2to191.UnsafeGlobalsModule.NormalRandom(rn, r, GenSDSgm2);
+				x = rnp2to191.UnsafeGlobalsModule.NormalRandom(rn, sd2[imcmc], GenSDSgm2);
 				if (x <= 0)
 				{
 					u = 0;
@@ -243,8 +226,7 @@ namespace NormalTwoVars
 					sd2[imcmc + 1] = sd2[imcmc];
 				}
 				
-				r = rho[imcmc];
-				x = rnp2to191.UnsafeGlobalsModule.NormalRandom(rn, r, GenRhoSgm);
+				x = rnp2to191.UnsafeGlobalsModule.NormalRandom(rn, rho[imcmc], GenRhoSgm);
 				// A proposal outside (-1, 1) is rejected before LogL is called, which keeps 1 -
 				// rho^2 positive.
 				if ((x <= -1) || (x >= 1))
@@ -276,7 +258,6 @@ namespace NormalTwoVars
 			dmf.Close();
 		}
 
-		[HandleProcessCorruptedStateExceptions]
 		protected virtual void Dispose(bool disposing)
 		{
 			// dmf is disposed only on the disposing path. The buffers are freed on both paths.
@@ -288,7 +269,7 @@ namespace NormalTwoVars
 				}
 				finally
 				{
-					((IDisposable)dmf).Dispose();
+					dmf.Dispose();
 				}
 			}
 			else
