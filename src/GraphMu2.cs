@@ -59,8 +59,7 @@ namespace NormalTwoVars
         private int xpos(double x)
         {
             // Maps 0..1 onto x0..x1; with pw = 800, xpos(0.25) is 80 + 640 × 0.25 = 240.
-            double x00 = x0;
-            return (int)((x1 - x00) * x + x00);
+            return (int)((x1 - x0) * x + x0);
         }
 
         //transformation of y into picture box coordinate
@@ -68,8 +67,7 @@ namespace NormalTwoVars
         {
             // Screen y grows downward, so 0 lands on y0 near the bottom and 1 lands on y1 near the
             // top.
-            double y00 = y0;
-            return (int)(y00 - (y00 - y1) * y);
+            return (int)(y0 - (y0 - y1) * y);
         }
 
         //draw graph
@@ -85,12 +83,12 @@ namespace NormalTwoVars
             g.FillRectangle(b, 0, 0, pw, ph);
 
             //compute scale
-            x0 = (double)pw * 0.1;
+            x0 = pw * 0.1;
             // The frame spans 10% to 90% of the width, and from 85% (bottom) up to 10% (top) of
             // the height.
-            x1 = (double)pw * 0.9;
-            y0 = (double)ph * 0.85;
-            y1 = (double)ph * 0.10;
+            x1 = pw * 0.9;
+            y0 = ph * 0.85;
+            y1 = ph * 0.10;
 
             //draw frame
             Pen p = new Pen(Color.Black, 3);
@@ -100,54 +98,54 @@ namespace NormalTwoVars
             double xmax = mu2[N - 1];
 
             //compute density
-            double* f = (double*)@new(8008);
+            double* f = (double*)@new(1001 * sizeof(double));
             double w = double.Parse(textBox1.Text);
             double xint = xmax - xmin;
-            // A grid of 1001 points runs from xmin to xmax in steps of xint/1000; 1001 × 8 bytes
-            // fills the 8008-byte buffer.
+            // A grid of 1001 points runs from xmin to xmax in steps of xint/1000, one
+            // for each double allocated above.
             for (int i = 0; i <= 1000; i++)
                 f[i] = cd(i * xint / 1000.0 + xmin, mu2, N, w);
 
             //scaling max
-            double fminmax = f[0];
+            double fmax = f[0];
             // Seeded with f[0], each step reads v[-2]..v[+2] as v runs 3, 8, ..., 998, covering
             // f[1] through f[1000] exactly once.
             for (double* v = f + 3; v <= f + 1000; v += 5)
             {
-                if (fminmax < v[-2])
-                    fminmax = v[-2];
-                if (fminmax < v[-1])
-                    fminmax = v[-1];
-                if (fminmax < v[+0])
-                    fminmax = v[+0];
-                if (fminmax < v[+1])
-                    fminmax = v[+1];
-                if (fminmax < v[+2])
-                    fminmax = v[+2];
+                if (fmax < v[-2])
+                    fmax = v[-2];
+                if (fmax < v[-1])
+                    fmax = v[-1];
+                if (fmax < v[+0])
+                    fmax = v[+0];
+                if (fmax < v[+1])
+                    fmax = v[+1];
+                if (fmax < v[+2])
+                    fmax = v[+2];
             }
             // Ten percent headroom places the highest point at about 0.91 of the frame height.
-            fminmax *= 1.1;
+            fmax *= 1.1;
 
             //mode
-            int fminpos = 0;
+            int imax = 0;
             // The strict comparison keeps the earliest grid index when the maximum repeats.
             for (int i = 0; i <= 1000; i++)
-                if (f[fminpos] < f[i])
-                    fminpos = i;
+                if (f[imax] < f[i])
+                    imax = i;
             // Turns the grid index back into a data value; index 250 with xmin 1 and xint 4 gives
             // 2.
-            double fmin = fminpos / 1000.0 * xint + xmin;
+            double mode = imax / 1000.0 * xint + xmin;
 
             //compute 95% confidence interval
-            double xu = mu2[(int)(N * 0.025)];
-            // The indices truncate, so N = 500 gives mu2[12] for xu and mu2[487] for xl; both
+            double xlo = mu2[(int)(N * 0.025)];
+            // The indices truncate, so N = 500 gives mu2[12] for xlo and mu2[487] for xhi; both
             // stay within 0..N-1.
-            double xl = mu2[(int)(N * 0.975)];
+            double xhi = mu2[(int)(N * 0.975)];
 
             //compute points to draw graph
             Point[] pt = new  Point[1001];
             for (int i = 0; i <= 1000; i++)
-                pt[i] = new Point(xpos(i / 1000.0), ypos(f[i] / fminmax));
+                pt[i] = new Point(xpos(i / 1000.0), ypos(f[i] / fmax));
 
             //draw function
             pictureBox1.Image = pictureBox1.Image;
@@ -157,41 +155,37 @@ namespace NormalTwoVars
             //Draw title
             Font fs = new Font("ＭＳ ゴシック", ypos(0) - ypos(0.05), GraphicsUnit.Pixel);
             Brush blk = new SolidBrush(Color.Black);
-            string s = "Mod(mu2) = " + fmin.ToString("F3") + "   95%CI = [" + xu.ToString("F3") + ", " + xl.ToString("F3") + "]";
+            string s = "Mod(mu2) = " + mode.ToString("F3") + "   95%CI = [" + xlo.ToString("F3") + ", " + xhi.ToString("F3") + "]";
             // The title and tick labels use a font 5% of the frame height tall, in pixels.
             SizeF sz = g.MeasureString(s, fs);
-            int w2 = (int)xpos(0.5);
-            g.DrawString(s, fs, blk, w2 - sz.Width * 0.5f, ypos(1.1));
+            g.DrawString(s, fs, blk, xpos(0.5) - sz.Width * 0.5f, ypos(1.1));
 
             //horizontal asis line scale
-            double xu2 = (xu - xmin) / xint;
-            g.DrawLine(p, xpos(xu2), ypos(0), xpos(xu2), ypos(-0.02));
-            s = xu.ToString("F2");
+            double xlo2 = (xlo - xmin) / xint;
+            g.DrawLine(p, xpos(xlo2), ypos(0), xpos(xlo2), ypos(-0.02));
+            s = xlo.ToString("F2");
             sz = g.MeasureString(s, fs);
-            int ixu = (int)xpos(xu2);
-            g.DrawString(s, fs, blk, ixu - sz.Width * 0.5f, ypos(-0.03));
+            g.DrawString(s, fs, blk, xpos(xlo2) - sz.Width * 0.5f, ypos(-0.03));
 
             //horizontal asis line scale
-            double xl2 = (xl - xmin) / xint;
-            g.DrawLine(p, xpos(xl2), ypos(0), xpos(xl2), ypos(-0.02));
-            s = xl.ToString("F2");
+            double xhi2 = (xhi - xmin) / xint;
+            g.DrawLine(p, xpos(xhi2), ypos(0), xpos(xhi2), ypos(-0.02));
+            s = xhi.ToString("F2");
             sz = g.MeasureString(s, fs);
-            int ixl = (int)xpos(xl2);
-            g.DrawString(s, fs, blk, ixl - sz.Width * 0.5f, ypos(-0.03));
+            g.DrawString(s, fs, blk, xpos(xhi2) - sz.Width * 0.5f, ypos(-0.03));
 
             //horizontal asis line scale
-            double fmin2 = (fmin - xmin) / xint;
-            g.DrawLine(p, xpos(fmin2), ypos(0), xpos(fmin2), ypos(-0.02));
-            s = fmin.ToString("F2");
+            double mode2 = (mode - xmin) / xint;
+            g.DrawLine(p, xpos(mode2), ypos(0), xpos(mode2), ypos(-0.02));
+            s = mode.ToString("F2");
             sz = g.MeasureString(s, fs);
-            int ifmin = (int)xpos(fmin2);
-            g.DrawString(s, fs, blk, ifmin - sz.Width * 0.5f, ypos(-0.03));
+            g.DrawString(s, fs, blk, xpos(mode2) - sz.Width * 0.5f, ypos(-0.03));
 
             //write to file
             fout.WriteLine();
             // fout must be assigned before the form loads, and every redraw appends another entry.
             fout.WriteLine("k_w(mu2) = " + w);
-            fout.WriteLine("Mod(mu2) = " + fmin.ToString("F5"));
+            fout.WriteLine("Mod(mu2) = " + mode.ToString("F5"));
 
             //destroy
             delete(f);
