@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
-using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 
 namespace NormalTwoVars
@@ -19,7 +18,6 @@ namespace NormalTwoVars
 		}
 
         //Form overrides dispose to clean up the component list.
-		[HandleProcessCorruptedStateExceptions]
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing)
@@ -142,10 +140,9 @@ namespace NormalTwoVars
         private double y1;
 		private void DisposeComponents()
 		{
-			System.ComponentModel.Container tmpVar = components;
-			if (tmpVar != null)
+			if (components != null)
 			{
-				((IDisposable)tmpVar).Dispose();
+				components.Dispose();
 			}
 		}
         private void buttonClose_Click(object sender, EventArgs e)
@@ -164,11 +161,10 @@ namespace NormalTwoVars
 			
 			pw = pictureBox1.Width;
 			ph = pictureBox1.Height;
-			double h1 = 50;
 			// Treats x2 as sorted ascending. The default width is the sample range over 50, so
 			// samples spanning 0.5 to 3.0 give 2.5 / 50 = 0.050.
-			double klim2 = (rnp2to191.UnsafeGlobalsModule.x2[rnp2to191.UnsafeGlobalsModule.n2 - 1] - rnp2to191.UnsafeGlobalsModule.x2[0]) / h1;
-			textBox1.Text = klim2.ToString("F3");
+			double dw = (rnp2to191.UnsafeGlobalsModule.x2[rnp2to191.UnsafeGlobalsModule.n2 - 1] - rnp2to191.UnsafeGlobalsModule.x2[0]) / 50.0;
+			textBox1.Text = dw.ToString("F3");
 			
 			DrawGraph();
 		}
@@ -223,13 +219,13 @@ namespace NormalTwoVars
 			
 			double xmin, xmax;
 			int j;
-			double wx;
+			double mode;
 			
 			xmin = rnp2to191.UnsafeGlobalsModule.x2[0];
 			xmax = rnp2to191.UnsafeGlobalsModule.x2[rnp2to191.UnsafeGlobalsModule.n2 - 1];
 			// Holds 1001 doubles for grid points 0 to 1000 inclusive. It is released at the end of
 			// the method.
-			y = (double*)rnp2to191.UnsafeGlobalsModule.@new(1001 * 8);
+			y = (double*)rnp2to191.UnsafeGlobalsModule.@new(1001 * sizeof(double));
 			// ReDraw has checked that the width is a number, and Load sets one.
 			w = double.Parse(textBox1.Text);
 			for (i = 0; i <= 1000; i++)
@@ -277,81 +273,74 @@ namespace NormalTwoVars
 			maxy = maxy * 1.1;
 			
 			imax = 0;
-			i = 0;
-			uint loopTo = 1000;
 			// Finds the grid index of the highest density. The strict comparison keeps the first
 			// of several equal peaks.
-			for (j = 0; j <= loopTo; j++)
+			for (j = 0; j <= 1000; j++)
 			{
-				if (y[i] < y[j])
+				if (y[imax] < y[j])
 				{
 					imax = j;
-					i = j;
 				}
 			}
 			
-			wx = imax / 1000.0 * (xmax - xmin) + xmin;
+			mode = imax / 1000.0 * (xmax - xmin) + xmin;
 			
-			double mt, lw;
+			double xlo, xhi;
 			// The 2.5% and 97.5% order statistics of the sorted samples. With n2 = 10000 these are
 			// x2[250] and x2[9750].
-			mt = rnp2to191.UnsafeGlobalsModule.x2[(int)(rnp2to191.UnsafeGlobalsModule.n2 * 0.025)];
-			lw = rnp2to191.UnsafeGlobalsModule.x2[(int)(rnp2to191.UnsafeGlobalsModule.n2 * 0.975)];
+			xlo = rnp2to191.UnsafeGlobalsModule.x2[(int)(rnp2to191.UnsafeGlobalsModule.n2 * 0.025)];
+			xhi = rnp2to191.UnsafeGlobalsModule.x2[(int)(rnp2to191.UnsafeGlobalsModule.n2 * 0.975)];
 			
 			Pen penB5 = new Pen(Color.Black, 5);
             
-			Point[] ppp = new Point[1001];
-            uint loopTo1 = 1000;
-			for (j = 0; j <= loopTo1; j++)
+			Point[] pt = new Point[1001];
+			for (j = 0; j <= 1000; j++)
 			{
-				ppp[j] = new Point(xpos(j / 1000.0), ypos(y[j] / maxy));
+				pt[j] = new Point(xpos(j / 1000.0), ypos(y[j] / maxy));
 			}
 			pictureBox1.Image = pictureBox1.Image;
-			g.DrawLines(penB5, ppp);
+			g.DrawLines(penB5, pt);
 			// The font height is 5% of the frame height, in pixels.
-			Font f10 = new Font("ＭＳ ゴシック", ypos(0) - ypos(0.05), System.Drawing.GraphicsUnit.Pixel);
+			Font fs = new Font("ＭＳ ゴシック", ypos(0) - ypos(0.05), System.Drawing.GraphicsUnit.Pixel);
 			Brush bBlack = new SolidBrush(Color.Black);
             
             string ss;
 			
-			ss = "Mod(sgm2) = " + wx.ToString("F3") + "   95%CI = [" + mt.ToString("F3") + ", " + lw.ToString("F3") + "]";
-			var size = g.MeasureString(ss, f10);
+			ss = "Mod(sgm2) = " + mode.ToString("F3") + "   95%CI = [" + xlo.ToString("F3") + ", " + xhi.ToString("F3") + "]";
+			var size = g.MeasureString(ss, fs);
 			
-            g.DrawString(ss, f10, bBlack, (float)(xpos(0.5) - size.Width * 0.5), ypos(1.1));
+            g.DrawString(ss, fs, bBlack, (float)(xpos(0.5) - size.Width * 0.5), ypos(1.1));
 			
-			double p = (mt - xmin) / (xmax - xmin);
+			double p = (xlo - xmin) / (xmax - xmin);
 			g.DrawLine(penB3, xpos(p), ypos(0), xpos(p), ypos(-0.02));
 			
-			string msg = mt.ToString("F2");
-			var size2 = g.MeasureString(msg, f10);
-			var width2 = size2.Width;
-			g.DrawString(msg, f10, bBlack, (float)(xpos(p) - width2 * 0.5), ypos(-0.03));
+			string msg = xlo.ToString("F2");
+			var size2 = g.MeasureString(msg, fs);
+			g.DrawString(msg, fs, bBlack, (float)(xpos(p) - size2.Width * 0.5), ypos(-0.03));
 			
-			p = (lw - xmin) / (xmax - xmin);
+			p = (xhi - xmin) / (xmax - xmin);
 			g.DrawLine(penB3, xpos(p), ypos(0), xpos(p), ypos(-0.02));
-			msg = lw.ToString("F2");
-			var size3 = g.MeasureString(msg, f10);
-			var width3 = size3.Width;
-            g.DrawString(msg, f10, bBlack, (float)(xpos(p) - width3 * 0.5), ypos(-0.03));
+			msg = xhi.ToString("F2");
+			var size3 = g.MeasureString(msg, fs);
+            g.DrawString(msg, fs, bBlack, (float)(xpos(p) - size3.Width * 0.5), ypos(-0.03));
 			
-			p = (wx - xmin) / (xmax - xmin);
+			p = (mode - xmin) / (xmax - xmin);
 			g.DrawLine(penB3, xpos(p), ypos(0), xpos(p), ypos(-0.02));
-			msg = wx.ToString("F2");
-			var size4 = g.MeasureString(msg, f10);
-			var width4 = size4.Width;
-			g.DrawString(msg, f10, bBlack, (float)(xpos(p) - width4 * 0.5), ypos(-0.03));
+			msg = mode.ToString("F2");
+			var size4 = g.MeasureString(msg, fs);
+			g.DrawString(msg, fs, bBlack, (float)(xpos(p) - size4.Width * 0.5), ypos(-0.03));
 			
 			// fout must be open before drawing. Each redraw appends the width used and the mode.
 			fout.WriteLine();
 			fout.WriteLine("k_w(sgm2) = " + w.ToString());
-			fout.WriteLine("Mod(sgm2) = " + wx.ToString("F5"));
+			fout.WriteLine("Mod(sgm2) = " + mode.ToString("F5"));
 			rnp2to191.UnsafeGlobalsModule.delete(y);
 			g.Dispose();
 			bWhite.Dispose();
 			bBlack.Dispose();
 			penB3.Dispose();
 			penB5.Dispose();
-			f10.Dispose();
+			fs.Dispose();
 		}
 		
 		private void buttonReDraw_Click(object sender, EventArgs e)
