@@ -198,7 +198,6 @@ namespace NormalTwoVars
 
         string SeekStr(string str, int pos)
         {
-            string patr;
             int j, k, n;
             string[] x;
             string asg;
@@ -418,7 +417,7 @@ namespace NormalTwoVars
 
         private void buttonMu2_Click(object sender, EventArgs e)
         {
-            GraphMu2 gf2 = new GraphMu2(); ;
+            GraphMu2 gf2 = new GraphMu2();
             gf2.fout = this.fout;
             gf2.ShowDialog();
             gf2.Dispose();
