@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.IO;
 using static NormalTwoVars.Module1;
+using static rnp2to191.UnsafeGlobalsModule;
 
 namespace NormalTwoVars
 {
@@ -104,7 +105,7 @@ namespace NormalTwoVars
             // A grid of 1001 points runs from xmin to xmax in steps of xint/1000, one
             // for each double allocated above.
             for (int i = 0; i <= 1000; i++)
-                f[i] = cd(i * xint / 1000.0 + xmin, mu1, N, w);
+                f[i] = KernelDensity(i * xint / 1000.0 + xmin, mu1, N, w);
 
             //scaling max
             double fmax = f[0];

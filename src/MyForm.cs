@@ -285,9 +285,9 @@ namespace NormalTwoVars
             fout = new StreamWriter(outFile);
             fout.WriteLine("Data file: " + dataFile);
             fout.WriteLine("n = " + n);
-            double** X = (double**)Module1.@new(2 * sizeof(double*));
-            X[0] = (double*)Module1.@new(n * sizeof(double));
-            X[1] = (double*)Module1.@new(n * sizeof(double));
+            double** X = (double**)rnp2to191.UnsafeGlobalsModule.@new(2 * sizeof(double*));
+            X[0] = (double*)rnp2to191.UnsafeGlobalsModule.@new(n * sizeof(double));
+            X[1] = (double*)rnp2to191.UnsafeGlobalsModule.@new(n * sizeof(double));
             double s1 = 0, s2 = 0, ss1 = 0, ss2 = 0, s12 = 0;
             for (i = 0; i < n; i++)
             {
@@ -334,9 +334,9 @@ namespace NormalTwoVars
             Module1.data = Summary("rho", mc.rho, NSimu, mc.GenRhoSgm, mc.acpt_rho);
             Module1.N = rnp2to191.UnsafeGlobalsModule.n2 = NSimu;
             mc.Dispose();
-            Module1.delete(X[0]);
-            Module1.delete(X[1]);
-            Module1.delete(X);
+            rnp2to191.UnsafeGlobalsModule.delete(X[0]);
+            rnp2to191.UnsafeGlobalsModule.delete(X[1]);
+            rnp2to191.UnsafeGlobalsModule.delete(X);
             fout.Flush();
 
             label1.Text = Path.GetFileName(dataFile) + ": n = " + n;
@@ -383,7 +383,7 @@ namespace NormalTwoVars
                 sum += a[i];
             }
             Array.Sort(a);
-            double* d = (double*)Module1.@new(NSimu * sizeof(double));
+            double* d = (double*)rnp2to191.UnsafeGlobalsModule.@new(NSimu * sizeof(double));
             for (int i = 0; i < NSimu; i++)
                 d[i] = a[i];
             fout.WriteLine();
