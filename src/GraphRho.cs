@@ -47,9 +47,9 @@ namespace NormalTwoVars
             //initial bandwidth
             pw = pictureBox1.Width;
             ph = pictureBox1.Height;
-            // The data is sorted ascending, so the first and last samples give its range; a range
+            // rho is sorted ascending, so the first and last samples give its range; a range
             // of 0.5 starts the bandwidth at 0.010.
-            double dw = (data[N - 1] - data[0]) / 50.0;
+            double dw = (rho[N - 1] - rho[0]) / 50.0;
             textBox1.Text = dw.ToString("F3");
 
             //display
@@ -95,8 +95,8 @@ namespace NormalTwoVars
             Pen p = new Pen(Color.Black, 3);
             g.DrawRectangle(p, xpos(0), ypos(1), xpos(1) - xpos(0), ypos(0) - ypos(1));
             this.Update();
-            double xmin = data[0];
-            double xmax = data[N - 1];
+            double xmin = rho[0];
+            double xmax = rho[N - 1];
 
             //compute density
             double* f = (double*)@new(1001 * sizeof(double));
@@ -105,7 +105,7 @@ namespace NormalTwoVars
             // A grid of 1001 points runs from xmin to xmax in steps of xint/1000, one
             // for each double allocated above.
             for (int i = 0; i <= 1000; i++)
-                f[i] = KernelDensity(i * xint / 1000.0 + xmin, data, N, w);
+                f[i] = KernelDensity(i * xint / 1000.0 + xmin, rho, N, w);
 
             //scaling max
             double fmax = f[0];
@@ -140,10 +140,10 @@ namespace NormalTwoVars
             double mode = imax / 1000.0 * xint + xmin;
 
             //compute 95% confidence interval
-            double xlo = data[(int)(N * 0.025)];
-            // The indices truncate, so N = 1000 gives data[25] for xlo and data[975] for xhi; both
+            double xlo = rho[(int)(N * 0.025)];
+            // The indices truncate, so N = 1000 gives rho[25] for xlo and rho[975] for xhi; both
             // stay within 0..N-1.
-            double xhi = data[(int)(N * 0.975)];
+            double xhi = rho[(int)(N * 0.975)];
 
             //compute points to draw graph
             Point[] pt = new  Point[1001];

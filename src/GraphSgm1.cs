@@ -47,9 +47,9 @@ namespace NormalTwoVars
             //initial bandwidth
             pw = pictureBox1.Width;
             ph = pictureBox1.Height;
-            // data1 is sorted ascending, so its ends give the range; a range of 2.0 starts the
+            // sgm1 is sorted ascending, so its ends give the range; a range of 2.0 starts the
             // bandwidth at 0.040.
-            double dw = (data1[N - 1] - data1[0]) / 50.0;
+            double dw = (sgm1[N - 1] - sgm1[0]) / 50.0;
             textBox1.Text = dw.ToString("F3");
 
             //display
@@ -95,8 +95,8 @@ namespace NormalTwoVars
             Pen p = new Pen(Color.Black, 3);
             g.DrawRectangle(p, xpos(0), ypos(1), xpos(1) - xpos(0), ypos(0) - ypos(1));
             this.Update();
-            double xmin = data1[0];
-            double xmax = data1[N - 1];
+            double xmin = sgm1[0];
+            double xmax = sgm1[N - 1];
 
             //compute density
             double* f = (double*)@new(1001 * sizeof(double));
@@ -105,7 +105,7 @@ namespace NormalTwoVars
             // A grid of 1001 points runs from xmin to xmax in steps of xint/1000, one
             // for each double allocated above.
             for (int i = 0; i <= 1000; i++)
-                f[i] = KernelDensity(i * xint / 1000.0 + xmin, data1, N, w);
+                f[i] = KernelDensity(i * xint / 1000.0 + xmin, sgm1, N, w);
 
             //scaling max
             double fmax = f[0];
@@ -138,10 +138,10 @@ namespace NormalTwoVars
             double mode = imax / 1000.0 * xint + xmin;
 
             //compute 95% confidence interval
-            double xlo = data1[(int)(N * 0.025)];
-            // The indices truncate, so N = 500 gives data1[12] for xlo and data1[487] for xhi; both
+            double xlo = sgm1[(int)(N * 0.025)];
+            // The indices truncate, so N = 500 gives sgm1[12] for xlo and sgm1[487] for xhi; both
             // stay within 0..N-1.
-            double xhi = data1[(int)(N * 0.975)];
+            double xhi = sgm1[(int)(N * 0.975)];
 
             //compute points to draw graph
             Point[] pt = new  Point[1001];

@@ -161,9 +161,9 @@ namespace NormalTwoVars
 			
 			pw = pictureBox1.Width;
 			ph = pictureBox1.Height;
-			// Treats x2 as sorted ascending. The default width is the sample range over 50, so
+			// Treats sgm2 as sorted ascending. The default width is the sample range over 50, so
 			// samples spanning 0.5 to 3.0 give 2.5 / 50 = 0.050.
-			double dw = (rnp2to191.UnsafeGlobalsModule.x2[rnp2to191.UnsafeGlobalsModule.n2 - 1] - rnp2to191.UnsafeGlobalsModule.x2[0]) / 50.0;
+			double dw = (rnp2to191.UnsafeGlobalsModule.sgm2[rnp2to191.UnsafeGlobalsModule.n2 - 1] - rnp2to191.UnsafeGlobalsModule.sgm2[0]) / 50.0;
 			textBox1.Text = dw.ToString("F3");
 			
 			DrawGraph();
@@ -221,8 +221,8 @@ namespace NormalTwoVars
 			int j;
 			double mode;
 			
-			xmin = rnp2to191.UnsafeGlobalsModule.x2[0];
-			xmax = rnp2to191.UnsafeGlobalsModule.x2[rnp2to191.UnsafeGlobalsModule.n2 - 1];
+			xmin = rnp2to191.UnsafeGlobalsModule.sgm2[0];
+			xmax = rnp2to191.UnsafeGlobalsModule.sgm2[rnp2to191.UnsafeGlobalsModule.n2 - 1];
 			// Holds 1001 doubles for grid points 0 to 1000 inclusive. It is released at the end of
 			// the method.
 			y = (double*)rnp2to191.UnsafeGlobalsModule.@new(1001 * sizeof(double));
@@ -230,7 +230,7 @@ namespace NormalTwoVars
 			w = double.Parse(textBox1.Text);
 			for (i = 0; i <= 1000; i++)
 			{
-				y[i] = rnp2to191.UnsafeGlobalsModule.KernelDensity(i * (xmax - xmin) / 1000 + xmin, rnp2to191.UnsafeGlobalsModule.x2, rnp2to191.UnsafeGlobalsModule.n2, w);
+				y[i] = rnp2to191.UnsafeGlobalsModule.KernelDensity(i * (xmax - xmin) / 1000 + xmin, rnp2to191.UnsafeGlobalsModule.sgm2, rnp2to191.UnsafeGlobalsModule.n2, w);
 			}
 			
 			maxy = y[0];
@@ -287,9 +287,9 @@ namespace NormalTwoVars
 			
 			double xlo, xhi;
 			// The 2.5% and 97.5% order statistics of the sorted samples. With n2 = 10000 these are
-			// x2[250] and x2[9750].
-			xlo = rnp2to191.UnsafeGlobalsModule.x2[(int)(rnp2to191.UnsafeGlobalsModule.n2 * 0.025)];
-			xhi = rnp2to191.UnsafeGlobalsModule.x2[(int)(rnp2to191.UnsafeGlobalsModule.n2 * 0.975)];
+			// sgm2[250] and sgm2[9750].
+			xlo = rnp2to191.UnsafeGlobalsModule.sgm2[(int)(rnp2to191.UnsafeGlobalsModule.n2 * 0.025)];
+			xhi = rnp2to191.UnsafeGlobalsModule.sgm2[(int)(rnp2to191.UnsafeGlobalsModule.n2 * 0.975)];
 			
 			Pen penB5 = new Pen(Color.Black, 5);
             

@@ -5,8 +5,8 @@ namespace NormalTwoVars
 	/// </summary>
 	internal static unsafe class Module1
 	{
-		public static double* data;	// rho
-		public static double* data1;	// sigma1
+		public static double* rho;
+		public static double* sgm1;
 		public static double* mu1;
 		public static double* mu2;
 		public static int N;

@@ -329,9 +329,9 @@ namespace NormalTwoVars
             fout.WriteLine("NSimu = " + NSimu);
             Module1.mu1 = Summary("mu1", mc.mean1, NSimu, mc.GenMuSgm1, mc.acpt_mean1);
             Module1.mu2 = Summary("mu2", mc.mean2, NSimu, mc.GenMuSgm2, mc.acpt_mean2);
-            Module1.data1 = Summary("sgm1", mc.sd1, NSimu, mc.GenSDSgm1, mc.acpt_sd1);
-            rnp2to191.UnsafeGlobalsModule.x2 = Summary("sgm2", mc.sd2, NSimu, mc.GenSDSgm2, mc.acpt_sd2);
-            Module1.data = Summary("rho", mc.rho, NSimu, mc.GenRhoSgm, mc.acpt_rho);
+            Module1.sgm1 = Summary("sgm1", mc.sd1, NSimu, mc.GenSDSgm1, mc.acpt_sd1);
+            rnp2to191.UnsafeGlobalsModule.sgm2 = Summary("sgm2", mc.sd2, NSimu, mc.GenSDSgm2, mc.acpt_sd2);
+            Module1.rho = Summary("rho", mc.rho, NSimu, mc.GenRhoSgm, mc.acpt_rho);
             Module1.N = rnp2to191.UnsafeGlobalsModule.n2 = NSimu;
             mc.Dispose();
             rnp2to191.UnsafeGlobalsModule.delete(X[0]);

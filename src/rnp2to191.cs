@@ -23,7 +23,7 @@ namespace rnp2to191
 		const long a23 = -1370589L;
 
 		// The sorted sigma2 sample that GraphSgm2 draws, and its length.
-		public static double* x2;
+		public static double* sgm2;
 		public static int n2;
 
 		public static void* @new(int bytes)

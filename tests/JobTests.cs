@@ -49,7 +49,7 @@ namespace NormalTwoVars.Tests
             Assert.InRange(TestData.Value(text, "Mean(sgm2) = "), 4.1, 5.9);
             Assert.InRange(TestData.Value(text, "Mean(rho) = "), 0.45, 0.75);
             Assert.Equal(Module1.N, UnsafeGlobalsModule.n2);
-            foreach (var a in new[] { (IntPtr)Module1.mu1, (IntPtr)Module1.mu2, (IntPtr)Module1.data1, (IntPtr)UnsafeGlobalsModule.x2, (IntPtr)Module1.data })
+            foreach (var a in new[] { (IntPtr)Module1.mu1, (IntPtr)Module1.mu2, (IntPtr)Module1.sgm1, (IntPtr)UnsafeGlobalsModule.sgm2, (IntPtr)Module1.rho })
             {
                 double* x = (double*)a;
                 for (int i = 1; i < Module1.N; i++)
@@ -78,9 +78,9 @@ namespace NormalTwoVars.Tests
             {
                 case "mu1": Module1.mu1 = d; form = new GraphMu1(); break;
                 case "mu2": Module1.mu2 = d; form = new GraphMu2(); break;
-                case "sgm1": Module1.data1 = d; form = new GraphSgm1(); break;
-                case "sgm2": UnsafeGlobalsModule.x2 = d; form = new GraphSgm2(); break;
-                default: Module1.data = d; form = new GraphRho(); break;
+                case "sgm1": Module1.sgm1 = d; form = new GraphSgm1(); break;
+                case "sgm2": UnsafeGlobalsModule.sgm2 = d; form = new GraphSgm2(); break;
+                default: Module1.rho = d; form = new GraphRho(); break;
             }
             var ms = new MemoryStream();
             var fout = new StreamWriter(ms);
